@@ -1,0 +1,589 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Xml;
+using System.Xml.Serialization;
+using ZenviRio;
+
+namespace AbFlexTrans
+{
+
+	/// <summary>
+	/// Help class for easy loading and using of language files.
+	/// </summary>
+	public class AbFlexTrans
+	{
+		#region Vars
+
+		/// <summary>
+		/// Logger Instance for AbFlexTrans.
+		/// </summary>
+		private static readonly log4net.ILog log = log4net.LogManager.GetLogger("AbFlexTransLogger");
+
+		/// <summary>
+		/// Name of language file used to augment the language.
+		/// </summary>
+		private const string ABCORE = "AbCore";
+
+		private LanguageInfo currentLanguageInfo;
+
+		private List<LanguageInfo> allLanguages = new List<LanguageInfo>();
+		#endregion
+
+		#region Construction and Init
+
+		/// <summary>
+		/// Constructor for StringTable Helper - Looks for language files in application dir and in lang dir under the current dir.
+		/// </summary>
+		public AbFlexTrans()
+		{
+			init(null);
+		}
+
+		/// <summary>
+		/// Constructor for StringTable Helper - Looks for language files in the given dir, in application dir and in lang dir under the current dir.
+		/// </summary>
+		public AbFlexTrans(string additionalDirectory)
+		{
+			init(additionalDirectory);
+		}
+
+		#endregion
+
+		#region Properties
+
+		/// <summary>
+		/// Currently used Language containing all entries.
+		/// </summary>
+		public LanguageInfo CurrentLanguageInfo
+		{
+			get { return currentLanguageInfo; }
+			set { currentLanguageInfo = value; }
+		}
+
+		/// <summary>
+		/// Whole List of found Languages
+		/// </summary>
+		public List<LanguageInfo> AllLanguages
+		{
+			get { return allLanguages; }
+		}
+		#endregion
+
+		#region Init
+		private bool init(string additionalDirectory)
+		{
+
+			List<string> directories = new List<string>();
+
+			if (additionalDirectory != null && additionalDirectory.Length > 0)
+			{
+				string addd = additionalDirectory;
+				if (!(addd.EndsWith("\\") || addd.EndsWith("/")))
+					addd = addd + "\\";
+				directories.Add(addd);
+				directories.Add(addd + "lang");
+
+			}
+			// BaseDirectory normally ends with a separator, so "lang\\" is appended directly.
+			directories.Add(AppDomain.CurrentDomain.BaseDirectory + "lang\\");
+			directories.Add(AppDomain.CurrentDomain.BaseDirectory);
+
+			foreach (string currentDirectory in directories)
+			{
+				
+				log.Info("Checking language directory: " + currentDirectory);
+				// get AbLang Files
+				try
+				{
+					var ldir = new DirectoryInfo(currentDirectory);
+					var lFiles = ldir.GetFiles("*.lang");
+					foreach (FileInfo fileInfo in lFiles)
+					{
+						log.Info("Reading file: " + fileInfo.FullName);
+						var currentFile = ExtractFileInfo(fileInfo);
+						if (currentFile != null)
+						{
+							// Core files are matched by a case-insensitive substring of the file
+							// name. They never become selectable languages and only add entries to
+							// the others.
+							if (!fileInfo.Name.ToLower().Contains(ABCORE.ToLower())) {
+								bool isUnknownLanguage = true;
+								foreach (LanguageInfo l in allLanguages)
+								{
+									if (l.LanguageId.Equals(currentFile.LanguageId))
+										isUnknownLanguage=false;
+								}
+								// The first file found for a LanguageId wins. The directory order
+								// (the given dir, its lang subdir, the app's lang dir, then the
+								// app dir) decides which file that is.
+								if (isUnknownLanguage) {
+									allLanguages.Add(currentFile);
+									log.Info("Language found: " + currentFile.LanguageName);
+								}
+							}
+						}
+					}
+				}
+				// ignore exceptions
+				catch (Exception) { }
+			}
+
+
+			// Handling of the AbCore file as additional entries.
+			foreach (string currentDirectory in directories)
+			{
+				try
+				{
+					var ldir = new DirectoryInfo(currentDirectory);
+					var lFiles = ldir.GetFiles("*.lang");
+					foreach (FileInfo fileInfo in lFiles)
+					{
+						var currentFile = ExtractFileInfo(fileInfo);
+						if (currentFile != null)
+						{
+							// The core files are merged only after every directory has been
+							// scanned, so they reach languages that were found in later
+							// directories too.
+							if (fileInfo.Name.ToLower().Contains(ABCORE.ToLower()))
+							{
+								foreach (LanguageInfo l in allLanguages)
+								{
+									// A culture-only match adds the core keys this language lacks
+									// and keeps its own translations.
+									if (l.LanguageCultureName.Equals(currentFile.LanguageCultureName))
+									{
+										AddItemsToLanguageInfo(l, currentFile, false);
+									}
+									// A culture that also matches the core file's subculture gets
+									// the entries twice: first only the missing keys, then all of
+									// the core file's values replacing its own. Core values
+									// therefore win only for an exact culture-and-subculture
+									// match.
+									if (l.LanguageCultureName.Equals(currentFile.LanguageCultureName) && l.LanguageSubcultureName.Equals(currentFile.LanguageSubcultureName))
+									{
+										AddItemsToLanguageInfo(l, currentFile, true);
+									}
+								}
+							}
+						}
+					}
+				}
+					// ignore exceptions
+				catch (Exception) { }
+			}
+
+			//Renew the Backuplanguages
+			LanguageInfo standardLanguage = GetStandardLanguage();
+			foreach (LanguageInfo l in allLanguages)
+			{
+				// The standard language gets no backup, so it never points at itself. If there is
+				// no en/us file, every backup is set to null.
+				if (l != standardLanguage)
+				{
+					l.BackupLanguage = standardLanguage;
+				}
+			}
+
+			// Try to find the best fit language by using the system information.
+			currentLanguageInfo = GetBestLanguageAutoGuess();
+			return true;
+		}
+
+		private static void AddItemsToLanguageInfo(LanguageInfo linf, LanguageInfo li, bool overwrite)
+		{
+			Dictionary<string, string> newEntries = li.GetAllEntries();
+			foreach (var currentEntry in newEntries)
+			{
+				if (!(linf.GetAllEntries().ContainsKey(currentEntry.Key)))
+				{
+					// New keys are added to the target's own dictionary, so the merge changes that
+					// LanguageInfo in place.
+					linf.GetAllEntries().Add(currentEntry.Key, currentEntry.Value);
+				}
+				else
+				{
+					if (overwrite)
+					{
+						// Remove then Add replaces the value for an existing key.
+						linf.GetAllEntries().Remove(currentEntry.Key);
+						linf.GetAllEntries().Add(currentEntry.Key, currentEntry.Value);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Discards the error text. Callers only see null on failure.
+		/// </summary>
+		private static LanguageInfo ExtractFileInfo(FileInfo info)
+		{
+			string errorMessage = "";
+			return ExtractFileInfo(info, ref errorMessage);
+		}
+		/// <summary>
+		/// extracts language data from a xml file deserialized.
+		/// </summary>
+		private static LanguageInfo ExtractFileInfo(FileInfo info, ref string errorMessage)
+		{
+			try
+			{
+				log.Info("Analyzing File: " + info.Name);
+				XmlSerializer xs = new XmlSerializer(typeof(LanguageInfo));
+				StreamReader reader = info.OpenText();
+				XmlTextReader xmlReader = new XmlTextReader(reader);
+				xmlReader.Normalization = true;
+				xmlReader.WhitespaceHandling = WhitespaceHandling.Significant;
+				xmlReader.DtdProcessing = DtdProcessing.Ignore;
+				xmlReader.XmlResolver = null;
+				LanguageInfo li = xs.Deserialize(xmlReader) as LanguageInfo;
+				reader.Close();
+				li.FileName = info.Name;
+				li.FilePath = info.DirectoryName;
+				Dictionary<string, string> cat = li.Entries;
+				// A file without an entries table is skipped rather than reported.
+				if (cat == null)
+					return null;
+
+				li.BackupLanguage = null;
+
+				try
+				{
+					// A missing or unparsable date does not reject the file. It falls back to the
+					// load time.
+					li.DateOfTranslation = DateTime.Parse(cat["AbFlexTrans.SpecialInfo.Language.Date"]);
+				}
+				catch (Exception)
+				{
+					li.DateOfTranslation = DateTime.Now;
+				}
+				// If any of these keys is missing, the lookup throws. The outer catch logs it, and
+				// the file is treated as unusable (null).
+				li.LanguageCultureName = cat["AbFlexTrans.SpecialInfo.Language.Culture.Name"];
+				li.LanguageId = cat["AbFlexTrans.SpecialInfo.Language.ID"];
+				li.LanguageName = cat["AbFlexTrans.SpecialInfo.Language.Name"];
+				li.LanguageSubcultureName = cat["AbFlexTrans.SpecialInfo.Language.Subculture.Name"];
+				li.Program = cat["AbFlexTrans.SpecialInfo.Language.Program"];
+				li.TranslatedForProgramVersion = cat["AbFlexTrans.SpecialInfo.Language.Program.Version"];
+				try
+				{
+					// A missing or non-numeric version defaults to 1.
+					li.Version = Int32.Parse(cat["AbFlexTrans.SpecialInfo.Language.Version"]);
+				}
+				catch (Exception)
+				{
+					li.Version = 1;
+				}
+
+				// Translator Data
+				List<string> translators = new List<string>();
+				// At most five translator slots are read. Blank or whitespace-only names are
+				// dropped, so the array can be shorter than the number of keys.
+				string currenttranslator = null;
+				if (cat.ContainsKey("AbFlexTrans.SpecialInfo.Translator1"))
+				{
+					currenttranslator = cat["AbFlexTrans.SpecialInfo.Translator1"];
+					if (currenttranslator != null && currenttranslator.Trim().Length > 0)
+						translators.Add(currenttranslator.Trim());
+				}
+				if (cat.ContainsKey("AbFlexTrans.SpecialInfo.Translator2"))
+				{
+					currenttranslator = cat["AbFlexTrans.SpecialInfo.Translator2"];
+					if (currenttranslator != null && currenttranslator.Trim().Length > 0)
+						translators.Add(currenttranslator.Trim());
+				}
+				if (cat.ContainsKey("AbFlexTrans.SpecialInfo.Translator3"))
+				{
+					currenttranslator = cat["AbFlexTrans.SpecialInfo.Translator3"];
+					if (currenttranslator != null && currenttranslator.Trim().Length > 0)
+						translators.Add(currenttranslator.Trim());
+				}
+				if (cat.ContainsKey("AbFlexTrans.SpecialInfo.Translator4"))
+				{
+					currenttranslator = cat["AbFlexTrans.SpecialInfo.Translator4"];
+					if (currenttranslator != null && currenttranslator.Trim().Length > 0)
+						translators.Add(currenttranslator.Trim());
+				}
+				if (cat.ContainsKey("AbFlexTrans.SpecialInfo.Translator5"))
+				{
+					currenttranslator = cat["AbFlexTrans.SpecialInfo.Translator5"];
+					if (currenttranslator != null && currenttranslator.Trim().Length > 0)
+						translators.Add(currenttranslator.Trim());
+				}
+				li.Translators = translators.ToArray();
+
+				return li;
+			}
+			catch (Exception e)
+			{
+				log.Warn("Cannot use language: " + e.Message);
+				errorMessage = e.Message;
+			}
+			return null;
+		}
+
+		#endregion
+
+		#region Data Functions
+		/// <summary>
+		/// Returns the standard (fallback) language informations.
+		/// </summary>
+		public LanguageInfo GetStandardLanguage()
+		{
+			return GetLanguage("en", "us", false);
+		}
+
+		/// <summary>
+		/// Checks wether a local language is available or not.
+		/// </summary>
+		public bool HasLocalLanguage()
+		{
+			string currentCulture = Thread.CurrentThread.CurrentUICulture.Name.ToLower();
+			string currentSubCulture = null;
+			try
+			{
+				// "de-DE" gives "de" and "de". A name without a hyphen, such as "de", throws on
+				// index 1 inside the try. The subculture then stays null and the culture keeps the
+				// value from the line above.
+				currentCulture = Thread.CurrentThread.CurrentUICulture.Name.Split('-')[0].ToLower();
+				currentSubCulture = Thread.CurrentThread.CurrentUICulture.Name.Split('-')[1].ToLower();
+			}
+			catch (Exception)
+			{
+			}
+
+			try
+			{
+
+				LanguageInfo languageinfo = GetBestLanguageAutoGuess();
+				// A missing language or culture name throws here and is caught below as "no local
+				// language".
+				if (!languageinfo.LanguageCultureName.ToLower().Equals(currentCulture.ToLower()))
+				{
+					return false;
+				}
+				if (currentSubCulture == null && languageinfo.LanguageSubcultureName == null)
+				{
+					return true;
+				}
+				// A system culture without a subculture counts as local only if the chosen
+				// language has no subculture either.
+				if (currentSubCulture == null && languageinfo.LanguageSubcultureName.Equals(""))
+				{
+					return true;
+				}
+				else if (currentSubCulture == null)
+				{
+					return false;
+				}
+				if (!languageinfo.LanguageSubcultureName.ToLower().Equals(currentSubCulture.ToLower()))
+				{
+					return false;
+				}
+				return true;
+			}
+			catch (Exception)
+			{
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Returns the "best" language information based on local settings of the current thread.
+		/// </summary>
+		public LanguageInfo GetBestLanguageAutoGuess()
+		{
+			string currentCulture = null;
+			string currentSubCulture = null;
+			try
+			{
+				currentCulture = Thread.CurrentThread.CurrentUICulture.Name.ToLower();
+				// Same split as in HasLocalLanguage. A failed split leaves the subculture null,
+				// and the lookup then matches on culture alone.
+				currentCulture = Thread.CurrentThread.CurrentUICulture.Name.Split('-')[0].ToLower();
+				currentSubCulture = Thread.CurrentThread.CurrentUICulture.Name.Split('-')[1].ToLower();
+			}
+			catch (Exception)
+			{
+			}
+
+			// The fallback chain is the system culture, then en/us, then the first language found.
+			// The result is null only if no language file was loaded.
+			LanguageInfo lang = GetLanguage(currentCulture, currentSubCulture, false);
+			if (lang == null)
+				lang = GetStandardLanguage();
+			if (lang == null && allLanguages != null && allLanguages.Count > 0)
+				lang = allLanguages[0];
+			return lang;
+		}
+
+		/// <summary>
+		/// Returns the best fitting Language based on last Setting.
+		/// </summary>
+		public LanguageInfo GetLanguage(SettingsKeeper sk)
+		{
+			if (sk == null)
+				return null;
+			LanguageInfo result = null;
+			SettingEntry cultureEntry = sk.GetEntry("abcore.abflextrans.culture");
+			SettingEntry subCultureEntry = sk.GetEntry("abcore.abflextrans.subculture");
+			if (cultureEntry != null)
+			{
+				string subCulture = null;
+				if (subCultureEntry != null)
+					subCulture = subCultureEntry.Value;
+				// Exact matching is used so that a stored subculture is not silently swapped for a
+				// sibling. With no stored subculture, a culture-only match is still allowed.
+				result = GetLanguage(cultureEntry.Value, subCulture, true);
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Saves a Language Setting to use it on the next start of the program.
+		/// </summary>
+		public void SaveLanguage(SettingsKeeper sk, LanguageInfo language)
+		{
+			if (language == null)
+				return;
+			SaveLanguage(sk, language.LanguageCultureName, language.LanguageSubcultureName);
+		}
+
+		/// <summary>
+		/// Saves a Language Setting to use it on the next start of the program.
+		/// </summary>
+		public void SaveLanguage(SettingsKeeper sk, string culture, string subCulture)
+		{
+			if (sk == null || culture == null)
+				return;
+			sk.SetEntry("abcore.abflextrans.culture", culture);
+			// A null subculture leaves any previously stored subculture entry untouched.
+			if (subCulture != null)
+				sk.SetEntry("abcore.abflextrans.subculture", subCulture);
+		}
+
+		/// <summary>
+		/// returns a language by the given culture name.
+		/// </summary>
+		public LanguageInfo GetLanguage(string culture, string subculture, bool exactMatchOnly)
+		{
+			// A null culture yields the en/us language rather than null.
+			if (culture == null)
+				return GetStandardLanguage();
+			// With a subculture given, both names are compared without regard to case. Any
+			// language whose subculture name is null throws here.
+			if (subculture!=null && !subculture.Equals(""))
+			{
+				foreach (LanguageInfo li in allLanguages)
+				{
+					if (li.LanguageCultureName.ToLower().Equals(culture.ToLower()) &&
+						li.LanguageSubcultureName.ToLower().Equals(subculture.ToLower()))
+						return li;
+				}
+			}
+			// The culture-only search is skipped only when an exact match was asked for with a
+			// subculture.
+			if (subculture == null || subculture.Equals("") || !exactMatchOnly)
+			{
+				// A language without a subculture is preferred as the generic form of the culture.
+				// Failing that, the first language of that culture is returned.
+				foreach (LanguageInfo li in allLanguages)
+				{
+					if (li.LanguageCultureName.ToLower().Equals(culture.ToLower()))
+					{
+						if (li.LanguageSubcultureName == null || li.LanguageSubcultureName.Equals(""))
+							return li;
+					}
+				}
+				foreach (LanguageInfo li in allLanguages)
+				{
+					if (li.LanguageCultureName.ToLower().Equals(culture.ToLower()))
+						return li;
+				}
+			}
+			return null;
+		}
+
+		#endregion
+
+		#region File Manipulation
+		/// <summary>
+		/// Loads a Language from File
+		/// </summary>
+		public static LanguageInfo LoadFromFile(string filename)
+		{
+			string error = "";
+			return LoadFromFile(filename, ref error);
+		}
+
+		/// <summary>
+		/// Loads a Language from File and interrupt with errormessage.
+		/// </summary>
+		public static LanguageInfo LoadFromFile(string filename, ref string errorMessage)
+		{
+			FileInfo fileinfo = new FileInfo(filename);
+			return ExtractFileInfo(fileinfo, ref errorMessage);
+		}
+
+		/// <summary>
+		/// Save a LanguageInfo to a file.
+		/// </summary>
+		public static Boolean WriteToFile(LanguageInfo li)
+		{
+
+			string filename = li.FilePath;
+			// With a null FilePath, the concatenation leaves just FileName, which resolves against
+			// the current directory.
+			if (filename != null && !(filename.EndsWith("\\") || filename.EndsWith("/")))
+				filename += "\\";
+			return WriteToFile(li, filename + li.FileName);
+		}
+
+		/// <summary>
+		/// Save a LanguageInfo to a specific file.
+		/// </summary>
+		public static Boolean WriteToFile(LanguageInfo li, string filename)
+		{
+			li.FillCultureByName();
+
+			Dictionary<string, string> lic = li.Entries;
+
+			// Only the first five translators are written back. Existing Translator keys beyond
+			// the current count keep their old values.
+			if (li.Translators.Length > 0)
+				li.Entries["AbFlexTrans.SpecialInfo.Translator1"] = li.Translators[0];
+			if (li.Translators.Length > 1)
+				li.Entries["AbFlexTrans.SpecialInfo.Translator2"] = li.Translators[1];
+			if (li.Translators.Length > 2)
+				li.Entries["AbFlexTrans.SpecialInfo.Translator3"] = li.Translators[2];
+			if (li.Translators.Length > 3)
+				li.Entries["AbFlexTrans.SpecialInfo.Translator4"] = li.Translators[3];
+			if (li.Translators.Length > 4)
+				li.Entries["AbFlexTrans.SpecialInfo.Translator5"] = li.Translators[4];
+
+
+			// The metadata keys are rebuilt from the properties, so edits to the properties
+			// override what the file held before saving.
+			lic["AbFlexTrans.SpecialInfo.Language.Date"] = li.DateOfTranslation.ToString();
+			lic["AbFlexTrans.SpecialInfo.Language.Culture.Name"] = li.LanguageCultureName;
+			lic["AbFlexTrans.SpecialInfo.Language.ID"] = li.LanguageId;
+			lic["AbFlexTrans.SpecialInfo.Language.Name"] = li.LanguageName;
+			lic["AbFlexTrans.SpecialInfo.Language.Subculture.Name"] = li.LanguageSubcultureName;
+			lic["AbFlexTrans.SpecialInfo.Language.Program"] = li.Program;
+			lic["AbFlexTrans.SpecialInfo.Language.Program.Version"] = li.TranslatedForProgramVersion;
+			// The version is stored as text, and ExtractFileInfo parses it back with Int32.Parse.
+			lic["AbFlexTrans.SpecialInfo.Language.Version"] = "" + li.Version;
+
+			XmlSerializer xs = new XmlSerializer(typeof(LanguageInfo));
+			// An existing file is overwritten. Exceptions from the writer propagate, so the method
+			// returns true only when it succeeds.
+			TextWriter tr = new StreamWriter(filename);
+			xs.Serialize(tr, li);
+			tr.Close();
+			return true;
+		}
+
+		#endregion
+	}
+}
