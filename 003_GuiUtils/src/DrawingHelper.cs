@@ -63,8 +63,8 @@ namespace GuiUtils
 		{
 			BitmapImage img = new BitmapImage(uri);
 			// Width drops one pixel at a time at a fixed height-to-width ratio until the area is
-			// at most 480000 pixels; e.g. 1000x1000 becomes 692x692 (478864 pixels).
-			Size newSize = scalePixelByWidth(img.PixelWidth, img.PixelHeight, 480000);
+			// at most maxPixel pixels; e.g. 1000x1000 with 480000 becomes 692x692 (478864 pixels).
+			Size newSize = scalePixelByWidth(img.PixelWidth, img.PixelHeight, maxPixel);
 			// Re-decodes only when the width changed; setting only DecodePixelWidth keeps the
 			// aspect ratio.
 			if (img.PixelWidth != newSize.Width)

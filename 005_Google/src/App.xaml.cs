@@ -127,14 +127,14 @@ namespace Google_
         {
             bool bStarted = false;
 
-            // This flag is never set in the code shown, so the else branch is not reached from
-            // here.
+            // Set while a check runs, so a second call meanwhile prompts nothing and returns true.
             if (!checkingUpdates)
             {
                 Assembly assembly = Assembly.GetExecutingAssembly();
                 float version = float.Parse(string.Format("{0}.{1}", assembly.GetName().Version.Major, assembly.GetName().Version.Minor),
                     System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
 
+                checkingUpdates = true;
                 try
                 {
                     ManualUpdateCheck muc = new ManualUpdateCheck(assembly.GetName().Name, version, 
@@ -146,9 +146,9 @@ namespace Google_
                     {
                         bStarted = true;
 
-                        // The prompt and dialog must run on the main window's thread, because the
-                        // check itself may run off it.
-                        Application.Current.MainWindow.Dispatcher.Invoke((ThreadStart)delegate
+                        // The prompt and dialog must run on the UI thread, because the check itself
+                        // may run off it, where MainWindow can't be read.
+                        Application.Current.Dispatcher.Invoke((ThreadStart)delegate
                         {
                             try
                             {
@@ -168,6 +168,10 @@ namespace Google_
                 catch (Exception)
                 {
 
+                }
+                finally
+                {
+                    checkingUpdates = false;
                 }
             }
             else

@@ -12,7 +12,7 @@ namespace Google_
         /// The registry store is keyed by ApplicationName, so every setting below lives under that
         /// one name.
         /// </summary>
-        private static SettingsKeeper s_settings = new SettingsKeeper(ManagerType.Registry, ApplicationName);
+        private static SettingsKeeper s_settings = new SettingsKeeper(ManagerType.MANAGER_TYPE_REGISTRY, ApplicationName);
         private static AbFlexTrans.AbFlexTrans m_aft = new AbFlexTrans.AbFlexTrans();
         private static AbFlexTrans.LanguageInfo s_language = null;
 

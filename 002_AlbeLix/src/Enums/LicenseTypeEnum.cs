@@ -10,6 +10,7 @@ namespace AlbeLix.Enums
         LITE = 300,
         FULL = 400,
         PLATINUM = 500,
-        INTERNAL = 1000
+        INTERNAL = 1000,
+        Request
     }
 }

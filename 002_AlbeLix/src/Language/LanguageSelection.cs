@@ -129,12 +129,10 @@ namespace AlbeLix.Language
                     }
                     else
                     {
-                        // The piece before the last '-' ends in "[xx". "English - United States
-                        // [en-US]" splits into "English ", " United States [en" and "US]", which
-                        // gives "en".
-                        string[] culture = language.Split('-');
-
-                        return culture[culture.Length - 2].Split('[')[1];
+                        // The code in brackets up to its first '-': "English - United States
+                        // [en-US]" gives "en", and "Azeri (Cyrillic) - Azerbaijan [az-AZ-Cyrl]"
+                        // gives "az".
+                        return language.Split('[')[1].Split('-')[0];
                     }
                 }
             }

@@ -34,12 +34,11 @@ namespace AlbeLix.Serialization
 
             XmlSerializer xs = new XmlSerializer(type);
 
-            TextReader tr = new StreamReader(file);
-
-
-            instance = xs.Deserialize(tr);
-
-            tr.Close();
+            // Closed even when the file can't be read, so it can be written again.
+            using (TextReader tr = new StreamReader(file))
+            {
+                instance = xs.Deserialize(tr);
+            }
 
             return instance;
         }

@@ -86,9 +86,13 @@ namespace AbFlexTrans
 				directories.Add(addd + "lang");
 
 			}
-			// BaseDirectory normally ends with a separator, so "lang\\" is appended directly.
-			directories.Add(AppDomain.CurrentDomain.BaseDirectory + "lang\\");
-			directories.Add(AppDomain.CurrentDomain.BaseDirectory);
+			// BaseDirectory normally ends with a separator; a host that sets it without one gets
+			// one added, as the given dir does.
+			string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
+			if (!(baseDirectory.EndsWith("\\") || baseDirectory.EndsWith("/")))
+				baseDirectory = baseDirectory + "\\";
+			directories.Add(baseDirectory + "lang\\");
+			directories.Add(baseDirectory);
 
 			foreach (string currentDirectory in directories)
 			{

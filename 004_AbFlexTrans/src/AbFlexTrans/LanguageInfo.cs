@@ -142,6 +142,7 @@ namespace AbFlexTrans
             set { dateOfTranslation = value; }
         }
 
+        [TypeConverter(typeof(AbFlexTransEditor.ProgramSelectionConverter))]
         public String Program
         {
             get { return program; }

@@ -44,9 +44,8 @@ namespace ZenviRio.Managers.Impl
             // SettingsKeeper helpers reach the key.
             if(keyname == null) { keyname = "Software\\Obrotia\\" + appName; }
 
-            // Throws if the key is missing, so removing twice fails with an exception instead of
-            // returning false.
-            Registry.CurrentUser.DeleteSubKeyTree(keyname);
+            // A missing key is not an error, so removing twice also returns true.
+            Registry.CurrentUser.DeleteSubKeyTree(keyname, false);
             return true;
         }
 
@@ -148,9 +147,7 @@ namespace ZenviRio.Managers.Impl
             }
             catch(Exception e)
             {
-                // Same message as in RemoveEntry, so the log alone cannot tell a failed write from
-                // a failed removal.
-                logger.Error("Error when removing entry from registry: " + e, e);
+                logger.Error("Error when setting entry in registry: " + e, e);
             }
 
             return false;
