@@ -169,6 +169,11 @@ namespace Tests
             Assert.Equal("Titel", back.GetEntry("title"));
             Assert.Equal("de-CH.lang", back.FileName);
 
+            // A name without a bracketed code gives no culture.
+            language.LanguageName = "Klingon";
+            Assert.True(Translations.WriteToFile(language));
+            Assert.Equal("", Translations.LoadFromFile(Path.Combine(folder, "de-CH.lang")).LanguageCultureName);
+
             string error = "";
             Assert.Null(Translations.LoadFromFile(Path.Combine(folder, "missing.lang"), ref error));
             Assert.NotEqual("", error);

@@ -109,14 +109,14 @@ namespace GuiUtils
             if (osInfo.Platform == PlatformID.Win32Windows)
             {
 
-                // Win9x systems are told apart only by the minor number: 0, 10 or 90.
+                // Win9x systems are told apart by the minor number: 0, 10 or 90; 98 SE by build 2222.
                 switch (ver.Minor)
                 {
                     case 0:
                         osVersion = WindowsVersion.Windows95;
                         break;
                     case 10:
-                        if (ver.Revision.ToString() == "2222A")
+                        if (ver.Build == 2222)
                             osVersion = WindowsVersion.Windows98SE;
                         else
                             osVersion = WindowsVersion.Windows98;

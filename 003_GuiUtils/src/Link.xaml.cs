@@ -33,7 +33,7 @@ namespace GuiUtils
         /// <param name="e"></param>
         static void TextCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((Link)d).m_text.Text = e.NewValue.ToString();
+            ((Link)d).m_text.Text = (string)e.NewValue;
         }
         /// <summary>
         /// MouseOverText color (Default: #1B77CC)

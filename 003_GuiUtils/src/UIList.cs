@@ -26,10 +26,9 @@ namespace GuiUtils
 		protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
 		{
 			base.OnRenderSizeChanged(sizeInfo);
-			// The width lost to the viewport (e.g. a scrollbar) is taken from the previous size:
-			// previous 300 with viewport 283 gives 17, so a new width of 400 sets items to 383.
-			double viewField = sizeInfo.PreviousSize.Width - this.ViewportWidth;
-			RefreshContentSize(sizeInfo.NewSize.Width - viewField);
+			// ViewportWidth is updated only after layout, so the viewport of this layout comes from
+			// the scroll info: a width of 400 less a 17 wide scrollbar sets items to 383.
+			RefreshContentSize(ScrollInfo.ViewportWidth);
 		}
 		/// <summary>
 		/// Refresh content width

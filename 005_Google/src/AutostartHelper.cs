@@ -35,8 +35,9 @@ public static class AutostartHelper
         try
         {
             // Opens the per-user Run key for writing, so only the current user is registered and
-            // no elevation is needed. A null result leaves the key untouched.
-            RegistryKey rkApp = Registry.CurrentUser.OpenSubKey(AutostartRegistryKey, true);
+            // no elevation is needed. A null result leaves the key untouched. The key is closed on
+            // every path.
+            using (RegistryKey rkApp = Registry.CurrentUser.OpenSubKey(AutostartRegistryKey, true))
             if (rkApp != null)
             {
                 if (bRegister)

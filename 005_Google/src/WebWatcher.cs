@@ -125,8 +125,9 @@ namespace Google_
 
         void m_webView_OnGetPageContents(object sender, WebView.GetPageContentsEventArgs e)
         {
-            // Takes the second line of the page text. A page with a single line throws here.
-            string s = e.contents.Split('\n')[1];
+            // Takes the second line of the page text; a page with a single line has none.
+            string[] lines = e.contents.Split('\n');
+            string s = lines.Length > 1 ? lines[1] : "";
             // The name is raised only when that line starts with "+".
             if (s.StartsWith("+"))
                 if (Name != null)

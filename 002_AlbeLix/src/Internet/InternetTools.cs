@@ -21,8 +21,9 @@ namespace AlbeLix.Internet
         {
             try
             {
-                WebClient client = new WebClient();
-                string test_download = client.DownloadString(webaddress);
+                string test_download;
+                using (WebClient client = new WebClient())
+                    test_download = client.DownloadString(webaddress);
                 
                 if (test_download.Length > 0)
                     return true;
@@ -42,9 +43,8 @@ namespace AlbeLix.Internet
         {
             try
             {
-                WebClient client = new WebClient();
-                string test_download = client.DownloadString(webaddress);
-                return test_download;
+                using (WebClient client = new WebClient())
+                    return client.DownloadString(webaddress);
             }
             catch (Exception error)
             {
@@ -111,8 +111,8 @@ namespace AlbeLix.Internet
         private static string GetDefaultBrowserPath()
         {
             string key = @"http\shell\open\command";
-            RegistryKey registryKey = Registry.ClassesRoot.OpenSubKey(key, false);
-            return StringToPath(registryKey.GetValue(null, null) as string);
+            using (RegistryKey registryKey = Registry.ClassesRoot.OpenSubKey(key, false))
+                return StringToPath(registryKey.GetValue(null, null) as string);
         }
 
 
@@ -145,8 +145,8 @@ namespace AlbeLix.Internet
 
         /// <summary>
         /// Tries in order the registered browser, the shell opening the address itself,
-        /// iexplore.exe in the Programs folder, then iexplore.exe by name. Only the last failure
-        /// propagates.
+        /// iexplore.exe in Program Files\Internet Explorer, then iexplore.exe by name. Only the
+        /// last failure propagates.
         /// </summary>
         public static void OpenURL(string website)
         {
@@ -172,7 +172,7 @@ namespace AlbeLix.Internet
             {
                 try
                 {
-                    String path = Environment.GetFolderPath(Environment.SpecialFolder.Programs) + @"\iexplore.exe";
+                    String path = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\Internet Explorer\iexplore.exe";
                     System.Diagnostics.Process.Start(path, website);
                 }
                 catch (Exception Error2)

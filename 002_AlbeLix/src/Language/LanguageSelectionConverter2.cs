@@ -30,9 +30,12 @@ namespace AlbeLix.Language
             return selection;
         }
 
+        /// <summary>
+        /// ConvertTo answers only with text, so only a string destination is offered.
+        /// </summary>
         public override bool CanConvertTo(System.ComponentModel.ITypeDescriptorContext context, System.Type destinationType)
         {
-            return true;
+            return destinationType == typeof(string);
         }
 
         /// <summary>

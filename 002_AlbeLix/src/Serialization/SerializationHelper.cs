@@ -16,11 +16,11 @@ namespace AlbeLix.Serialization
             // Uses the runtime type of o, which must not be null.
             XmlSerializer xs = new XmlSerializer(o.GetType());
 
-            //Serialization of the object to the specified xml file
-            TextWriter tw = new StreamWriter(file);
-            xs.Serialize(tw, o);
-
-            tw.Close();
+            //Serialization of the object to the specified xml file, closed even when it fails
+            using (TextWriter tw = new StreamWriter(file))
+            {
+                xs.Serialize(tw, o);
+            }
 
             return true;
         }

@@ -235,14 +235,17 @@ namespace AbFlexTrans
 			{
 				log.Info("Analyzing File: " + info.Name);
 				XmlSerializer xs = new XmlSerializer(typeof(LanguageInfo));
-				StreamReader reader = info.OpenText();
-				XmlTextReader xmlReader = new XmlTextReader(reader);
-				xmlReader.Normalization = true;
-				xmlReader.WhitespaceHandling = WhitespaceHandling.Significant;
-				xmlReader.DtdProcessing = DtdProcessing.Ignore;
-				xmlReader.XmlResolver = null;
-				LanguageInfo li = xs.Deserialize(xmlReader) as LanguageInfo;
-				reader.Close();
+				LanguageInfo li;
+				// Closed even when the file can't be parsed.
+				using (StreamReader reader = info.OpenText())
+				{
+					XmlTextReader xmlReader = new XmlTextReader(reader);
+					xmlReader.Normalization = true;
+					xmlReader.WhitespaceHandling = WhitespaceHandling.Significant;
+					xmlReader.DtdProcessing = DtdProcessing.Ignore;
+					xmlReader.XmlResolver = null;
+					li = xs.Deserialize(xmlReader) as LanguageInfo;
+				}
 				li.FileName = info.Name;
 				li.FilePath = info.DirectoryName;
 				Dictionary<string, string> cat = li.Entries;
@@ -569,7 +572,8 @@ namespace AbFlexTrans
 
 			// The metadata keys are rebuilt from the properties, so edits to the properties
 			// override what the file held before saving.
-			lic["AbFlexTrans.SpecialInfo.Language.Date"] = li.DateOfTranslation.ToString();
+			// The sortable format reads back with DateTime.Parse under any culture.
+			lic["AbFlexTrans.SpecialInfo.Language.Date"] = li.DateOfTranslation.ToString("s");
 			lic["AbFlexTrans.SpecialInfo.Language.Culture.Name"] = li.LanguageCultureName;
 			lic["AbFlexTrans.SpecialInfo.Language.ID"] = li.LanguageId;
 			lic["AbFlexTrans.SpecialInfo.Language.Name"] = li.LanguageName;
@@ -581,10 +585,11 @@ namespace AbFlexTrans
 
 			XmlSerializer xs = new XmlSerializer(typeof(LanguageInfo));
 			// An existing file is overwritten. Exceptions from the writer propagate, so the method
-			// returns true only when it succeeds.
-			TextWriter tr = new StreamWriter(filename);
-			xs.Serialize(tr, li);
-			tr.Close();
+			// returns true only when it succeeds; the file is closed either way.
+			using (TextWriter tr = new StreamWriter(filename))
+			{
+				xs.Serialize(tr, li);
+			}
 			return true;
 		}
 

@@ -185,14 +185,14 @@ namespace AbFlexTrans
 
         public void FillCultureByName()
         {
-            // Reset first, so names shorter than 4 characters leave culture "" and subculture null
-            // rather than old values.
+            // Reset first, so names shorter than 4 characters or without a '[' leave culture "" and
+            // subculture null rather than old values.
             languageCultureName = "";
             languageSubcultureName = null;
 
             String languageName = this.languageName;
 
-            if (languageName is null || languageName.Length < 4)
+            if (languageName is null || languageName.Length < 4 || languageName.IndexOf('[') < 0)
             {
                 return;
             }

@@ -30,10 +30,12 @@ namespace ZenviRio.Managers.Impl
             applicationName = appName;
             keyname = "Software\\Obrotia\\" + applicationName;
 
-            if(Registry.CurrentUser.OpenSubKey(keyname) == null)
+            RegistryKey rkey = Registry.CurrentUser.OpenSubKey(keyname);
+            if(rkey == null)
             {
-                Registry.CurrentUser.CreateSubKey(keyname);
+                rkey = Registry.CurrentUser.CreateSubKey(keyname);
             }
+            rkey.Close();
 
             return true;
         }
@@ -58,10 +60,12 @@ namespace ZenviRio.Managers.Impl
                 RemoveSettingsFile(appName);
             }
 
-            if(Registry.CurrentUser.OpenSubKey(keyname) == null)
+            RegistryKey rkey = Registry.CurrentUser.OpenSubKey(keyname);
+            if(rkey == null)
             {
-                Registry.CurrentUser.CreateSubKey(keyname);
+                rkey = Registry.CurrentUser.CreateSubKey(keyname);
             }
+            rkey.Close();
 
             return true;
         }
@@ -129,9 +133,8 @@ namespace ZenviRio.Managers.Impl
 
                     if(se.DateValue.HasValue)
                     {
-                        // The date is written with the current culture's format and read back with
-                        // DateTime.Parse, so changing the culture between runs can break the read.
-                        rkey.SetValue(se.Key + DATE_VALUE_EXTENSION, se.DateValue.ToString());
+                        // The sortable format reads back with DateTime.Parse under any culture.
+                        rkey.SetValue(se.Key + DATE_VALUE_EXTENSION, se.DateValue.Value.ToString("s"));
                     }
 
                     if(se.Category != null && se.Category.Length > 0)
@@ -198,7 +201,7 @@ namespace ZenviRio.Managers.Impl
             List<SettingEntry> result = new List<SettingEntry>();
             Dictionary<string, SettingEntry> dict = new Dictionary<string, SettingEntry>();
 
-            RegistryKey rkey = Registry.CurrentUser.OpenSubKey(keyname);
+            using(RegistryKey rkey = Registry.CurrentUser.OpenSubKey(keyname))
             if(rkey != null)
             {
                 String[] allValues = rkey.GetValueNames();

@@ -59,7 +59,9 @@ namespace ZenviRio.Managers.Impl
 
         public bool CreateNewSettingsFile(string appName, bool overwriteExistingFile)
         {
-            // Without overwrite nothing is created; the file first appears on the first Save.
+            // Without overwrite nothing is created; the file first appears on the first Save. With
+            // it, loaded entries are dropped too, so the next Save does not write them back.
+            if(overwriteExistingFile) { entries = new List<SettingEntry>(); }
             return overwriteExistingFile ? RemoveSettingsFile(appName) : true;
         }
 

@@ -66,9 +66,11 @@ namespace Google_.Controls.GoogleMenu
         private void TextBlock_MouseLeave(object sender, MouseEventArgs e)
         {
             this.Background = NormalBackgroundBrush;
-            // Leaving clears the press, so a press that ends outside the control raises no
-            // Clicked.
+            // Leaving clears the press and its feedback, so a press that ends outside the control
+            // raises no Clicked.
             m_pressed = false;
+            if (!IsSelected)
+                Foreground = NormalTextBrush;
         }
 
         /// <summary>
