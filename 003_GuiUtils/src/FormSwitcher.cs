@@ -41,6 +41,9 @@ namespace GuiUtils
         /// <param name="moveType"></param>
         public void ShowForm(UIElement form, MoveingTypes moveType)
         {
+            // The form on top is already shown; only a form not on top is (re)added.
+            if (m_grid.Children.Count > 0 && m_grid.Children[m_grid.Children.Count - 1] == form)
+                return;
             if (moveType == MoveingTypes.Next)
             {
                 showFormFromNext(form);
@@ -56,11 +59,9 @@ namespace GuiUtils
         /// <param name="form"></param>
         void showFormFromNext(UIElement form)
         {
-            // The form on top is already shown. A form still in the grid (its slide-out not
-            // finished) can't be added again, since a UIElement has only one parent. A pool thread
-            // waits up to one second for m_are, then retries on the UI thread.
-            if (m_grid.Children.Count > 0 && m_grid.Children[m_grid.Children.Count - 1] == form)
-                return;
+            // A form still in the grid (its slide-out not finished) can't be added again, since a
+            // UIElement has only one parent. A pool thread waits up to one second for m_are, then
+            // retries on the UI thread.
             if (m_grid.Children.IndexOf(form) != -1)
             {
                 System.Threading.ThreadPool.QueueUserWorkItem((d) =>
@@ -117,10 +118,8 @@ namespace GuiUtils
         /// <param name="form"></param>
         void showFormFromBack(UIElement form)
         {
-            // Same as the forward case: nothing to do for the form on top, else wait up to one
-            // second for m_are, then try again on the UI thread.
-            if (m_grid.Children.Count > 0 && m_grid.Children[m_grid.Children.Count - 1] == form)
-                return;
+            // Same retry as the forward case: wait up to one second for m_are, then try again on
+            // the UI thread.
             if (m_grid.Children.IndexOf(form) != -1)
             {
                 System.Threading.ThreadPool.QueueUserWorkItem((d) =>

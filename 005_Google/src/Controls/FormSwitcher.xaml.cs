@@ -30,6 +30,9 @@ namespace Google_.Controls
 
         public void ShowForm(UIElement form, MoveingTypes moveType)
         {
+            // The form on top is already shown; only a form not on top is (re)added.
+            if (m_grid.Children.Count > 0 && m_grid.Children[m_grid.Children.Count - 1] == form)
+                return;
             if (moveType == MoveingTypes.Next)
             {
                 showFormFromNext(form);
@@ -42,11 +45,9 @@ namespace Google_.Controls
 
         private void showFormFromNext(UIElement form)
         {
-            // The form on top is already shown. A form still in the grid, such as one whose
-            // slide-out has not finished, cannot be added again. The call is retried every 100 ms
-            // on the dispatcher until the form has left the grid.
-            if (m_grid.Children.Count > 0 && m_grid.Children[m_grid.Children.Count - 1] == form)
-                return;
+            // A form still in the grid, such as one whose slide-out has not finished, cannot be
+            // added again. The call is retried every 100 ms on the dispatcher until the form has
+            // left the grid.
             if (m_grid.Children.IndexOf(form) != -1)
             {
                 System.Threading.ThreadPool.QueueUserWorkItem(delegate
@@ -98,8 +99,6 @@ namespace Google_.Controls
 
         private void showFormFromBack(UIElement form)
         {
-            if (m_grid.Children.Count > 0 && m_grid.Children[m_grid.Children.Count - 1] == form)
-                return;
             if (m_grid.Children.IndexOf(form) != -1)
             {
                 System.Threading.ThreadPool.QueueUserWorkItem(delegate
