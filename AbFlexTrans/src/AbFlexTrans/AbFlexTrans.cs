@@ -5,6 +5,7 @@ using System.Threading;
 using System.Xml;
 using System.Xml.Serialization;
 using ZenviRio;
+using AbFlexTrans.Consts;
 
 namespace AbFlexTrans
 {
@@ -259,7 +260,7 @@ namespace AbFlexTrans
 				{
 					// A missing or unparsable date does not reject the file. It falls back to the
 					// load time.
-					li.DateOfTranslation = DateTime.Parse(cat["AbFlexTrans.SpecialInfo.Language.Date"]);
+					li.DateOfTranslation = DateTime.Parse(cat[LanguageInfoKeyConstants.KEY_LANGUAGE_DATE]);
 				}
 				catch (Exception)
 				{
@@ -267,16 +268,16 @@ namespace AbFlexTrans
 				}
 				// If any of these keys is missing, the lookup throws. The outer catch logs it, and
 				// the file is treated as unusable (null).
-				li.LanguageCultureName = cat["AbFlexTrans.SpecialInfo.Language.Culture.Name"];
-				li.LanguageId = cat["AbFlexTrans.SpecialInfo.Language.ID"];
-				li.LanguageName = cat["AbFlexTrans.SpecialInfo.Language.Name"];
-				li.LanguageSubcultureName = cat["AbFlexTrans.SpecialInfo.Language.Subculture.Name"];
-				li.Program = cat["AbFlexTrans.SpecialInfo.Language.Program"];
-				li.TranslatedForProgramVersion = cat["AbFlexTrans.SpecialInfo.Language.Program.Version"];
+				li.LanguageCultureName = cat[LanguageInfoKeyConstants.KEY_LANGUAGE_CULTURE_NAME];
+				li.LanguageId = cat[LanguageInfoKeyConstants.KEY_LANGUAGE_ID];
+				li.LanguageName = cat[LanguageInfoKeyConstants.KEY_LANGUAGE_NAME];
+				li.LanguageSubcultureName = cat[LanguageInfoKeyConstants.KEY_LANGUAGE_SUBCULTURE_NAME];
+				li.Program = cat[LanguageInfoKeyConstants.KEY_LANGUAGE_PROGRAM];
+				li.TranslatedForProgramVersion = cat[LanguageInfoKeyConstants.KEY_LANGUAGE_PROGRAM_VERSION];
 				try
 				{
 					// A missing or non-numeric version defaults to 1.
-					li.Version = Int32.Parse(cat["AbFlexTrans.SpecialInfo.Language.Version"]);
+					li.Version = Int32.Parse(cat[LanguageInfoKeyConstants.KEY_LANGUAGE_VERSION]);
 				}
 				catch (Exception)
 				{
@@ -288,33 +289,33 @@ namespace AbFlexTrans
 				// At most five translator slots are read. Blank or whitespace-only names are
 				// dropped, so the array can be shorter than the number of keys.
 				string currenttranslator = null;
-				if (cat.ContainsKey("AbFlexTrans.SpecialInfo.Translator1"))
+				if (cat.ContainsKey(LanguageInfoKeyConstants.KEY_TRANSLATOR1))
 				{
-					currenttranslator = cat["AbFlexTrans.SpecialInfo.Translator1"];
+					currenttranslator = cat[LanguageInfoKeyConstants.KEY_TRANSLATOR1];
 					if (currenttranslator != null && currenttranslator.Trim().Length > 0)
 						translators.Add(currenttranslator.Trim());
 				}
-				if (cat.ContainsKey("AbFlexTrans.SpecialInfo.Translator2"))
+				if (cat.ContainsKey(LanguageInfoKeyConstants.KEY_TRANSLATOR2))
 				{
-					currenttranslator = cat["AbFlexTrans.SpecialInfo.Translator2"];
+					currenttranslator = cat[LanguageInfoKeyConstants.KEY_TRANSLATOR2];
 					if (currenttranslator != null && currenttranslator.Trim().Length > 0)
 						translators.Add(currenttranslator.Trim());
 				}
-				if (cat.ContainsKey("AbFlexTrans.SpecialInfo.Translator3"))
+				if (cat.ContainsKey(LanguageInfoKeyConstants.KEY_TRANSLATOR3))
 				{
-					currenttranslator = cat["AbFlexTrans.SpecialInfo.Translator3"];
+					currenttranslator = cat[LanguageInfoKeyConstants.KEY_TRANSLATOR3];
 					if (currenttranslator != null && currenttranslator.Trim().Length > 0)
 						translators.Add(currenttranslator.Trim());
 				}
-				if (cat.ContainsKey("AbFlexTrans.SpecialInfo.Translator4"))
+				if (cat.ContainsKey(LanguageInfoKeyConstants.KEY_TRANSLATOR4))
 				{
-					currenttranslator = cat["AbFlexTrans.SpecialInfo.Translator4"];
+					currenttranslator = cat[LanguageInfoKeyConstants.KEY_TRANSLATOR4];
 					if (currenttranslator != null && currenttranslator.Trim().Length > 0)
 						translators.Add(currenttranslator.Trim());
 				}
-				if (cat.ContainsKey("AbFlexTrans.SpecialInfo.Translator5"))
+				if (cat.ContainsKey(LanguageInfoKeyConstants.KEY_TRANSLATOR5))
 				{
-					currenttranslator = cat["AbFlexTrans.SpecialInfo.Translator5"];
+					currenttranslator = cat[LanguageInfoKeyConstants.KEY_TRANSLATOR5];
 					if (currenttranslator != null && currenttranslator.Trim().Length > 0)
 						translators.Add(currenttranslator.Trim());
 				}
@@ -433,8 +434,8 @@ namespace AbFlexTrans
 			if (sk == null)
 				return null;
 			LanguageInfo result = null;
-			SettingEntry cultureEntry = sk.GetEntry("abcore.abflextrans.culture");
-			SettingEntry subCultureEntry = sk.GetEntry("abcore.abflextrans.subculture");
+			SettingEntry cultureEntry = sk.GetEntry(Constants.SETTINGS_ABFLEXTRANS_CULTUREKEY);
+			SettingEntry subCultureEntry = sk.GetEntry(Constants.SETTINGS_ABFLEXTRANS_SUBCULTUREKEY);
 			if (cultureEntry != null)
 			{
 				string subCulture = null;
@@ -464,10 +465,10 @@ namespace AbFlexTrans
 		{
 			if (sk == null || culture == null)
 				return;
-			sk.SetEntry("abcore.abflextrans.culture", culture);
+			sk.SetEntry(Constants.SETTINGS_ABFLEXTRANS_CULTUREKEY, culture);
 			// A null subculture leaves any previously stored subculture entry untouched.
 			if (subCulture != null)
-				sk.SetEntry("abcore.abflextrans.subculture", subCulture);
+				sk.SetEntry(Constants.SETTINGS_ABFLEXTRANS_SUBCULTUREKEY, subCulture);
 		}
 
 		/// <summary>
@@ -559,29 +560,29 @@ namespace AbFlexTrans
 			// Only the first five translators are written back. Existing Translator keys beyond
 			// the current count keep their old values.
 			if (li.Translators.Length > 0)
-				li.Entries["AbFlexTrans.SpecialInfo.Translator1"] = li.Translators[0];
+				li.Entries[LanguageInfoKeyConstants.KEY_TRANSLATOR1] = li.Translators[0];
 			if (li.Translators.Length > 1)
-				li.Entries["AbFlexTrans.SpecialInfo.Translator2"] = li.Translators[1];
+				li.Entries[LanguageInfoKeyConstants.KEY_TRANSLATOR2] = li.Translators[1];
 			if (li.Translators.Length > 2)
-				li.Entries["AbFlexTrans.SpecialInfo.Translator3"] = li.Translators[2];
+				li.Entries[LanguageInfoKeyConstants.KEY_TRANSLATOR3] = li.Translators[2];
 			if (li.Translators.Length > 3)
-				li.Entries["AbFlexTrans.SpecialInfo.Translator4"] = li.Translators[3];
+				li.Entries[LanguageInfoKeyConstants.KEY_TRANSLATOR4] = li.Translators[3];
 			if (li.Translators.Length > 4)
-				li.Entries["AbFlexTrans.SpecialInfo.Translator5"] = li.Translators[4];
+				li.Entries[LanguageInfoKeyConstants.KEY_TRANSLATOR5] = li.Translators[4];
 
 
 			// The metadata keys are rebuilt from the properties, so edits to the properties
 			// override what the file held before saving.
 			// The sortable format reads back with DateTime.Parse under any culture.
-			lic["AbFlexTrans.SpecialInfo.Language.Date"] = li.DateOfTranslation.ToString("s");
-			lic["AbFlexTrans.SpecialInfo.Language.Culture.Name"] = li.LanguageCultureName;
-			lic["AbFlexTrans.SpecialInfo.Language.ID"] = li.LanguageId;
-			lic["AbFlexTrans.SpecialInfo.Language.Name"] = li.LanguageName;
-			lic["AbFlexTrans.SpecialInfo.Language.Subculture.Name"] = li.LanguageSubcultureName;
-			lic["AbFlexTrans.SpecialInfo.Language.Program"] = li.Program;
-			lic["AbFlexTrans.SpecialInfo.Language.Program.Version"] = li.TranslatedForProgramVersion;
+			lic[LanguageInfoKeyConstants.KEY_LANGUAGE_DATE] = li.DateOfTranslation.ToString("s");
+			lic[LanguageInfoKeyConstants.KEY_LANGUAGE_CULTURE_NAME] = li.LanguageCultureName;
+			lic[LanguageInfoKeyConstants.KEY_LANGUAGE_ID] = li.LanguageId;
+			lic[LanguageInfoKeyConstants.KEY_LANGUAGE_NAME] = li.LanguageName;
+			lic[LanguageInfoKeyConstants.KEY_LANGUAGE_SUBCULTURE_NAME] = li.LanguageSubcultureName;
+			lic[LanguageInfoKeyConstants.KEY_LANGUAGE_PROGRAM] = li.Program;
+			lic[LanguageInfoKeyConstants.KEY_LANGUAGE_PROGRAM_VERSION] = li.TranslatedForProgramVersion;
 			// The version is stored as text, and ExtractFileInfo parses it back with Int32.Parse.
-			lic["AbFlexTrans.SpecialInfo.Language.Version"] = "" + li.Version;
+			lic[LanguageInfoKeyConstants.KEY_LANGUAGE_VERSION] = "" + li.Version;
 
 			XmlSerializer xs = new XmlSerializer(typeof(LanguageInfo));
 			// An existing file is overwritten. Exceptions from the writer propagate, so the method
