@@ -92,10 +92,8 @@ namespace Google_
                         HasNotifications = false;
                         for (int i = 0; i < data.Length; i += 4)
                         {
-                            byte b = data[i + 0]; // B
-                            byte g = data[i + 1]; // G
-                            byte r = data[i + 2]; // R
-                            byte a = data[i + 3]; // A
+                            // Bgra32: blue, green, red, alpha.
+                            byte r = data[i + 2];
 
                             // Any pixel whose red channel is exactly 204 in that row sets the
                             // flag. The other channels are ignored.

@@ -207,8 +207,7 @@ namespace ZenviRio
             if(se != null)
             {
                 Int32 i;
-                bool b = Int32.TryParse(se.Value, out i);
-                if(b) { return i; }
+                if(Int32.TryParse(se.Value, out i)) { return i; }
             }
             return defaultValue;
         }
@@ -220,7 +219,7 @@ namespace ZenviRio
             {
                 // Any value other than "1", including null or "true", reads as false instead of
                 // falling back to the default.
-                return se.Value == "1" ? true : false;
+                return se.Value == "1";
             }
             return defaultValue;
         }

@@ -190,23 +190,17 @@ namespace AbFlexTrans
             languageCultureName = "";
             languageSubcultureName = null;
 
-            String languageName = this.languageName;
-
             if (languageName is null || languageName.Length < 4 || languageName.IndexOf('[') < 0)
             {
                 return;
             }
 
-            char[] arg = new char[1];
-            arg[0] = '[';
             // Takes the text after the first '['. The '-' in the region part lies before it and is
             // not split. "German - Switzerland [de-CH]" gives "de", "CH", "". "English [en]" gives
             // "en", "", so its subculture is empty.
-            String resultString = languageName.Split(arg)[1];
+            String resultString = languageName.Split('[')[1];
 
-            arg = new char[] { '-', ']' };
-
-            string[] realResult = resultString.Split(arg);
+            string[] realResult = resultString.Split('-', ']');
             if (realResult.Length > 0)
             {
                 languageCultureName = realResult[0];

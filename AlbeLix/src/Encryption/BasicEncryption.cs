@@ -11,9 +11,7 @@ namespace AlbeLix.Encryption
         public static string EncryptStringBase64(string s)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(s);
-            string encodedStr = Convert.ToBase64String(bytes);
-
-            return encodedStr;
+            return Convert.ToBase64String(bytes);
         }
 
         /// <summary>
@@ -22,9 +20,7 @@ namespace AlbeLix.Encryption
         public static string DecryptStringBase64(string s)
         {
             byte[] newBytes = Convert.FromBase64String(s);
-            string decodedStr = Encoding.UTF8.GetString(newBytes);
-
-            return decodedStr;
+            return Encoding.UTF8.GetString(newBytes);
         }
     }
 }

@@ -178,11 +178,8 @@ namespace AlbeLix.Language
 
             foreach (string l in possibleLanguages)
             {
-                string cult = "";
-                string subcult = "";
-
-                cult = ExtractCulture(l);
-                subcult = ExtractSubCulture(l);
+                string cult = ExtractCulture(l);
+                string subcult = ExtractSubCulture(l);
 
                 //get best culture match
                 if (language == null && cult.Equals(culture))

@@ -26,8 +26,7 @@ namespace AlbeLix.Language
 
         public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
         {
-            LanguageSelection selection = new LanguageSelection(value.ToString());
-            return selection;
+            return new LanguageSelection(value.ToString());
         }
 
         /// <summary>

@@ -287,8 +287,6 @@ namespace ZenviRio.Managers.Impl
         {
             if(s == null) { return s; }
 
-            String result = "";
-
             if(s.EndsWith(TEXT_VALUE_EXTENSION))
             {
                 return s.Substring(0, s.Length - TEXT_VALUE_EXTENSION.Length);
@@ -304,7 +302,7 @@ namespace ZenviRio.Managers.Impl
                 return s.Substring(0, s.Length - CATEGORY_EXTENSION.Length);
             }
 
-            return result;
+            return "";
         }
     }
 }

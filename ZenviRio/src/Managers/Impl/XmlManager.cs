@@ -216,8 +216,7 @@ namespace ZenviRio.Managers.Impl
             {
                 try
                 {
-                    bool result = SerializationHelper.Serialize(entries, GetFileName());
-                    return result;
+                    return SerializationHelper.Serialize(entries, GetFileName());
                 }
                 catch(Exception e)
                 {
