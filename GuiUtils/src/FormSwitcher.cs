@@ -87,9 +87,9 @@ namespace GuiUtils
                 {
                     m_grid.Children.Remove(old);
                 };
-                var quinticEase = new QuinticEase();
-                quinticEase.EasingMode = EasingMode.EaseOut;
-                oldAnimation.EasingFunction = quinticEase;
+                var oldQuinticEase = new QuinticEase();
+                oldQuinticEase.EasingMode = EasingMode.EaseOut;
+                oldAnimation.EasingFunction = oldQuinticEase;
                 var oldTransformation = new TranslateTransform();
                 old.RenderTransform = oldTransformation;
                 old.RenderTransformOrigin = new Point(0, 0);
@@ -99,9 +99,9 @@ namespace GuiUtils
             // The new form slides in from the right edge to 0. With RenderSize.Width at zero there
             // is no visible slide.
             var newAnimation = new DoubleAnimation(RenderSize.Width, 0, new Duration(TimeSpan.FromSeconds(0.5)));
-            var _quinticEase = new QuinticEase();
-            _quinticEase.EasingMode = EasingMode.EaseOut;
-            newAnimation.EasingFunction = _quinticEase;
+            var newQuinticEase = new QuinticEase();
+            newQuinticEase.EasingMode = EasingMode.EaseOut;
+            newAnimation.EasingFunction = newQuinticEase;
             var newTransformation = new TranslateTransform();
             form.RenderTransform = newTransformation;
             form.RenderTransformOrigin = new Point(0, 0);
@@ -143,9 +143,9 @@ namespace GuiUtils
                 {
                     m_grid.Children.Remove(old);
                 };
-                var quinticEase = new QuinticEase();
-                quinticEase.EasingMode = EasingMode.EaseOut;
-                oldAnimation.EasingFunction = quinticEase;
+                var oldQuinticEase = new QuinticEase();
+                oldQuinticEase.EasingMode = EasingMode.EaseOut;
+                oldAnimation.EasingFunction = oldQuinticEase;
                 var oldTransformation = new TranslateTransform();
                 old.RenderTransform = oldTransformation;
                 old.RenderTransformOrigin = new Point(0, 0);
@@ -153,9 +153,9 @@ namespace GuiUtils
             }
 
             var newAnimation = new DoubleAnimation(0 - RenderSize.Width, 0, new Duration(TimeSpan.FromSeconds(0.5)));
-            var _quinticEase = new QuinticEase();
-            _quinticEase.EasingMode = EasingMode.EaseOut;
-            newAnimation.EasingFunction = _quinticEase;
+            var newQuinticEase = new QuinticEase();
+            newQuinticEase.EasingMode = EasingMode.EaseOut;
+            newAnimation.EasingFunction = newQuinticEase;
             var newTransformation = new TranslateTransform();
             form.RenderTransform = newTransformation;
             form.RenderTransformOrigin = new Point(0, 0);

@@ -80,11 +80,11 @@ namespace AbFlexTrans
 
 			if (additionalDirectory != null && additionalDirectory.Length > 0)
 			{
-				string addd = additionalDirectory;
-				if (!(addd.EndsWith("\\") || addd.EndsWith("/")))
-					addd = addd + "\\";
-				directories.Add(addd);
-				directories.Add(addd + "lang");
+				string directory = additionalDirectory;
+				if (!(directory.EndsWith("\\") || directory.EndsWith("/")))
+					directory = directory + "\\";
+				directories.Add(directory);
+				directories.Add(directory + "lang");
 
 			}
 			// BaseDirectory normally ends with a separator; a host that sets it without one gets
@@ -196,24 +196,24 @@ namespace AbFlexTrans
 			return true;
 		}
 
-		private static void AddItemsToLanguageInfo(LanguageInfo linf, LanguageInfo li, bool overwrite)
+		private static void AddItemsToLanguageInfo(LanguageInfo target, LanguageInfo source, bool overwrite)
 		{
-			Dictionary<string, string> newEntries = li.GetAllEntries();
+			Dictionary<string, string> newEntries = source.GetAllEntries();
 			foreach (var currentEntry in newEntries)
 			{
-				if (!(linf.GetAllEntries().ContainsKey(currentEntry.Key)))
+				if (!(target.GetAllEntries().ContainsKey(currentEntry.Key)))
 				{
 					// New keys are added to the target's own dictionary, so the merge changes that
 					// LanguageInfo in place.
-					linf.GetAllEntries().Add(currentEntry.Key, currentEntry.Value);
+					target.GetAllEntries().Add(currentEntry.Key, currentEntry.Value);
 				}
 				else
 				{
 					if (overwrite)
 					{
 						// Remove then Add replaces the value for an existing key.
-						linf.GetAllEntries().Remove(currentEntry.Key);
-						linf.GetAllEntries().Add(currentEntry.Key, currentEntry.Value);
+						target.GetAllEntries().Remove(currentEntry.Key);
+						target.GetAllEntries().Add(currentEntry.Key, currentEntry.Value);
 					}
 				}
 			}

@@ -9,7 +9,6 @@ namespace AlbeLix.Language
     /// </summary>
     public class LanguageSelectionConverter2 : System.ComponentModel.StringConverter
     {
-        // Methods
         public override bool GetStandardValuesSupported(System.ComponentModel.ITypeDescriptorContext context)
         {
             return true;

@@ -72,24 +72,24 @@ namespace Google_.Controls
                     // sliding.
                     m_grid.Children.Remove(old);
                 };
-                var q1 = new QuinticEase();
-                q1.EasingMode = EasingMode.EaseOut;
-                animOld.EasingFunction = q1;
+                var easeOld = new QuinticEase();
+                easeOld.EasingMode = EasingMode.EaseOut;
+                animOld.EasingFunction = easeOld;
 
-                var translateoOld = new TranslateTransform();
+                var translateOld = new TranslateTransform();
                 // This replaces any RenderTransform the element already had, including one left by
                 // an earlier slide.
-                old.RenderTransform = translateoOld;
+                old.RenderTransform = translateOld;
                 old.RenderTransformOrigin = new Point(0, 0);
-                translateoOld.BeginAnimation(TranslateTransform.XProperty, animOld);
+                translateOld.BeginAnimation(TranslateTransform.XProperty, animOld);
             }
 
             // The new form starts one width to the right. Before layout the width is 0, so nothing
             // slides.
             var anim = new DoubleAnimation(this.RenderSize.Width, 0, new Duration(TimeSpan.FromSeconds(0.5)));
-            var q2 = new QuinticEase();
-            q2.EasingMode = EasingMode.EaseOut;
-            anim.EasingFunction = q2;
+            var ease = new QuinticEase();
+            ease.EasingMode = EasingMode.EaseOut;
+            anim.EasingFunction = ease;
 
             var translate = new TranslateTransform();
             form.RenderTransform = translate;
@@ -120,20 +120,20 @@ namespace Google_.Controls
                 {
                     m_grid.Children.Remove(old);
                 };
-                var q1 = new QuinticEase();
-                q1.EasingMode = EasingMode.EaseOut;
-                animOld.EasingFunction = q1;
+                var easeOld = new QuinticEase();
+                easeOld.EasingMode = EasingMode.EaseOut;
+                animOld.EasingFunction = easeOld;
 
-                var translateoOld = new TranslateTransform();
-                old.RenderTransform = translateoOld;
+                var translateOld = new TranslateTransform();
+                old.RenderTransform = translateOld;
                 old.RenderTransformOrigin = new Point(0, 0);
-                translateoOld.BeginAnimation(TranslateTransform.XProperty, animOld);
+                translateOld.BeginAnimation(TranslateTransform.XProperty, animOld);
             }
 
             var anim = new DoubleAnimation(-this.RenderSize.Width, 0, new Duration(TimeSpan.FromSeconds(0.5)));
-            var q2 = new QuinticEase();
-            q2.EasingMode = EasingMode.EaseOut;
-            anim.EasingFunction = q2;
+            var ease = new QuinticEase();
+            ease.EasingMode = EasingMode.EaseOut;
+            anim.EasingFunction = ease;
 
             var translate = new TranslateTransform();
             form.RenderTransform = translate;
