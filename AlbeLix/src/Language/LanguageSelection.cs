@@ -10,9 +10,6 @@ namespace AlbeLix.Language
     /// </summary>
     public class LanguageSelection
     {
-        /// <summary>
-        /// The field initialisers below repeat these three values, so keep them in step.
-        /// </summary>
         public const string LANGUAGE_DEFAULT = "English - United States [en-US]";
         public const string CULTURE_DEFAULT = "en";
         public const string SUBCULTURE_DEFAULT = "US";
@@ -32,21 +29,21 @@ namespace AlbeLix.Language
             get { return possibleLanguages; }
         }
 
-        private string culture = "en";
+        private string culture = CULTURE_DEFAULT;
         public string Culture
         {
             get { return culture; }
             set { this.culture = value; }
         }
 
-        private string language = "English - United States [en-US]";
+        private string language = LANGUAGE_DEFAULT;
         public string Language
         {
             get { return language; }
             set { this.language = value; }
         }
 
-        private string subculture = "US";
+        private string subculture = SUBCULTURE_DEFAULT;
         public string Subculture
         {
             get { return subculture; }
