@@ -58,12 +58,12 @@ namespace Google_.Controls.GoogleMenu
             Background = NormalBackgroundBrush;
         }    
 
-        private void TextBlock_MouseEnter(object sender, MouseEventArgs e)
+        private void UserControl_MouseEnter(object sender, MouseEventArgs e)
         {
             this.Background = MouseOverBackgroundBrush;
         }
 
-        private void TextBlock_MouseLeave(object sender, MouseEventArgs e)
+        private void UserControl_MouseLeave(object sender, MouseEventArgs e)
         {
             this.Background = NormalBackgroundBrush;
             // Leaving clears the press and its feedback, so a press that ends outside the control
